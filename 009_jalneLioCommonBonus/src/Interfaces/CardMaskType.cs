@@ -1,0 +1,28 @@
+namespace jalneLio.Common.Bonus.Interfaces
+{
+    /// <summary>
+    /// Тип формата карты
+    /// </summary>
+    public enum CardMaskType
+    {
+        /// <summary>
+        /// Формат jalneLio
+        /// </summary>
+        JalneLioDefaultFormat = 0,
+
+        /// <summary>
+        /// Формат карты Plastek
+        /// </summary>
+        Plastek = 1,
+
+        /// <summary>
+        /// Формат только по номеру карты
+        /// </summary>
+        CardNumberMask = 2,
+
+        /// <summary>
+        /// Формат только по штрих коду
+        /// </summary>
+        CardBarcodeMask = 3
+    }
+}

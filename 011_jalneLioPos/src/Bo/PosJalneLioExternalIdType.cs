@@ -1,0 +1,15 @@
+namespace jalneLio.Pos.Bo
+{
+    /// <summary>
+    /// Предопределённые типы внешних идентификаторов
+    /// </summary>
+    public enum PosJalneLioExternalIdType
+    {
+        /// <summary>
+        /// Numbers are set explicitly, so reordering members does not change them.
+        /// </summary>
+        Phone = 0,
+
+        MagnetCard = 1
+    }
+}
