@@ -19,6 +19,14 @@ namespace jalneLio.Service.Contracts.Replication.Data {
         CardNumberMask,
         // пользовательский формат кодирования штрих-кодов карт
         [EnumMember]
-        CardBarcodeMask
+        CardBarcodeMask,
+        [EnumMember]
+        MagCardMask,
+        [EnumMember]
+        PhoneMask,
+        [EnumMember]
+        DiscountCardMask,
+        [EnumMember]
+        TechCardMask
     }
 }

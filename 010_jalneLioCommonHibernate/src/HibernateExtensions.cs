@@ -217,6 +217,11 @@ namespace jalneLio.Common.Hibernate
 #pragma warning restore CS0618 // Type or member is obsolete
         }
 
+        private static NHibernate.Engine.ISessionFactoryImplementor GetSessionFactoryImplementor(IStatelessSession session)
+        {
+            return session.GetSessionImplementation().Factory;
+        }
+
         public static NHibernate.Persister.Entity.IEntityPersister GetPersisterForType(IStatelessSession session, Type type)
         {
             if (session == null)

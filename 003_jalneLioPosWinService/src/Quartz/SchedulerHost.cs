@@ -18,7 +18,7 @@ namespace jalneLio.Pos.WinService.Quartz
 			{
 				// StdSchedulerFactory returns an existing scheduler with the same instanceName, so
 				// names must be unique or the job factory gets overwritten.
-				var scheduler = new StdSchedulerFactory(GetSchedulerSettings(schedulerInfo)).GetScheduler();
+				var scheduler = new StdSchedulerFactory(GetSchedulerSettings(schedulerInfo)).GetScheduler().GetAwaiter().GetResult();
 				scheduler.JobFactory = schedulerInfo.JobFactory;
 				schedulers.Add(scheduler);
 			}
@@ -41,7 +41,7 @@ namespace jalneLio.Pos.WinService.Quartz
 			// Without a config file, no jobs are loaded from XML.
 			if (!string.IsNullOrEmpty(schedulerInfo.ConfigFile))
 			{
-				settings["quartz.plugin.xml.type"] = "Quartz.Plugin.Xml.XMLSchedulingDataProcessorPlugin, Quartz";
+				settings["quartz.plugin.xml.type"] = "Quartz.Plugin.Xml.XMLSchedulingDataProcessorPlugin, Quartz.Plugins";
 				settings["quartz.plugin.xml.fileNames"] = schedulerInfo.ConfigFile;
 			}
 			return settings;
@@ -51,7 +51,7 @@ namespace jalneLio.Pos.WinService.Quartz
 		{
 			foreach (var scheduler in schedulers)
 			{
-				scheduler.Start();
+				scheduler.Start().GetAwaiter().GetResult();
 			}
 		}
 
@@ -60,7 +60,7 @@ namespace jalneLio.Pos.WinService.Quartz
 			foreach (var scheduler in schedulers)
 			{
 				// Shutdown() does not wait for running jobs to complete.
-				scheduler.Shutdown();
+				scheduler.Shutdown().GetAwaiter().GetResult();
 			}
 		}
 

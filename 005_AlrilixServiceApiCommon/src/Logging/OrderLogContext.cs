@@ -74,6 +74,16 @@ namespace Alrilix.Service.Api.Common.Logging
         }
 
         /// <summary>
+        /// Инициализация OrderLogContext с новым идентификатором запроса
+        /// </summary>
+        /// <param name="organizationExternalId">Внешний идентификатор организации</param>
+        /// <param name="orderId">Идентификатор заказа</param>
+        public OrderLogContext(string organizationExternalId, string orderId)
+            : this(Guid.NewGuid(), organizationExternalId, orderId)
+        {
+        }
+
+        /// <summary>
         /// Создать OrderLogContext с указанным OrganizationExternalId и без OrderId.
         /// </summary>
         /// <param name="organizationExternalId">Внешний идентификатор организации, который оперделяет терминала и или план</param>

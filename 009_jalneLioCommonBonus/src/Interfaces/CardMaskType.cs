@@ -23,6 +23,19 @@ namespace jalneLio.Common.Bonus.Interfaces
         /// <summary>
         /// Формат только по штрих коду
         /// </summary>
-        CardBarcodeMask = 3
+        CardBarcodeMask = 3,
+
+        /// <summary>
+        /// Маски карт из репликации; на фронт уходят как Exact, CaseInsensitiveExact, ExceptLast, WithoutLetters
+        /// </summary>
+        MagCardMask = 4,
+        PhoneMask = 5,
+        DiscountCardsNumbersMask = 6,
+        TechCardMask = 7,
+
+        Exact = MagCardMask,
+        CaseInsensitiveExact = PhoneMask,
+        ExceptLast = DiscountCardsNumbersMask,
+        WithoutLetters = TechCardMask
     }
 }

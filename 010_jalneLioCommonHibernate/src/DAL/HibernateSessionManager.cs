@@ -1,3 +1,4 @@
+using jalneLio.Common.Domain;
 using jalneLio.Common.Domain.BO.DB;
 using jalneLio.Common.Domain.DAL;
 using NHibernate;

@@ -10,6 +10,10 @@ namespace jalneLio.Pos.Bo
         /// </summary>
         Phone = 0,
 
-        MagnetCard = 1
+        MagnetCard = 1,
+
+        RfidCard = 2,
+
+        ClientQrCode = 3
     }
 }

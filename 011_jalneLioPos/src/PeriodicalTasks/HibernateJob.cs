@@ -1,5 +1,6 @@
 using Common.Logging;
 using jalneLio.Common.Domain.DAL;
+using System.Threading.Tasks;
 using Quartz;
 namespace jalneLio.Pos.PeriodicalTasks
 {
@@ -20,7 +21,7 @@ namespace jalneLio.Pos.PeriodicalTasks
 
 		public virtual ISessionManager SessionManager { get; set; }
 
-		public void Execute(IJobExecutionContext context)
+		public Task Execute(IJobExecutionContext context)
 		{
 			// Falls back to the type name when the context or key is missing. Exceptions from Exec
 			// reach Quartz unchanged.
@@ -28,6 +29,7 @@ namespace jalneLio.Pos.PeriodicalTasks
 
 			Log.Info($"Executing job {JobName}..");
 			Exec(context);
+			return Task.CompletedTask;
 		}
 		
 		protected string JobName { get; private set; }

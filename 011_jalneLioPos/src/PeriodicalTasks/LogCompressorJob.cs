@@ -1,4 +1,5 @@
 using Alrilix.Common;
+using System.Threading.Tasks;
 using Quartz;
 
 namespace jalneLio.Pos.PeriodicalTasks
@@ -9,9 +10,10 @@ namespace jalneLio.Pos.PeriodicalTasks
 		/// <summary>
 		/// Exceptions from CompressLogs are neither caught nor logged here and go to Quartz.
 		/// </summary>
-		public void Execute(IJobExecutionContext context)
+		public Task Execute(IJobExecutionContext context)
 		{
 			LogsCompressor.CompressLogs();
+			return Task.CompletedTask;
 		}
 	}
 }

@@ -585,8 +585,8 @@ namespace jalneLio.Pos.Services
                                 bonusThresholdSettings,
                                 order,
                                 bonusSettings,
-                                showComment: orderToUserBinding != null,
-                                bonusSettingsName: bonusSettings.Name,
+                                isUserBinded: orderToUserBinding != null,
+                                organizationName: bonusSettings.Name,
                                 TimeZoneInfo.Local,
                                 bonusSettings.GetCurrency(),
                                 macrodefs,
@@ -766,7 +766,7 @@ namespace jalneLio.Pos.Services
 
             var bonusSettings = GetValidBonusSettings();
 
-            return FrontSettingsConverter.GetFrontSettingDto(bonusSettings, bonusSettings, isActive: true);
+            return FrontSettingsConverter.GetFrontSettingDto(bonusSettings, bonusSettings, fillCardMasks: true);
         }
         
         public DeliverySettings GetDeliverySettings(string organizationExternalId)

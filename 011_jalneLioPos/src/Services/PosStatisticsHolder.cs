@@ -70,8 +70,8 @@ namespace jalneLio.Pos.Services
 
 		public void AddErrorInfoIfRequired(string message)
 		{
-			// A null or empty message is classed as Default.
-			var errorType = !string.IsNullOrEmpty(message) && message.Contains("There was an error while trying to deserialize") ? PosErrorType.DeserializeResponse : PosErrorType.Default;
+			// A null or empty message is classed as Unknown.
+			var errorType = !string.IsNullOrEmpty(message) && message.Contains("There was an error while trying to deserialize") ? PosErrorType.UnableToDeserialize : PosErrorType.Unknown;
 			var errorInfo = new PosErrorInfo(errorType, message);
 
 			bool lockTaken = false;
@@ -81,7 +81,7 @@ namespace jalneLio.Pos.Services
 
 				var now = DateTime.Now;
 				DateTime lastSentData;
-				// A DeserializeResponse recorded at 09:00 drops another at 14:59 and also one at
+				// An UnableToDeserialize recorded at 09:00 drops another at 14:59 and also one at
 				// exactly 15:00. One at 15:01 is recorded and restarts the window.
 				if (statistics.LastSentDateByErrorType.TryGetValue(errorInfo.ErrorType, out lastSentData) && (now- lastSentData) <= errorsThreshold)
 				{
