@@ -54,6 +54,10 @@ namespace jalneLio.Common.Domain.DAL
 		TEntity GetByIdWithLock(ISession session, TKey id);
 	}
 
+	public interface IRepository<TEntity> : IRepository<TEntity, System.Guid> where TEntity : class, IEntity
+	{
+	}
+
 	/// <summary>
 	/// Defines the priority of a database session.
 	/// </summary>

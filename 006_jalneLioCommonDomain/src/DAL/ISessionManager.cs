@@ -116,4 +116,16 @@ namespace jalneLio.Common.Domain.DAL
 		/// <returns></returns>
 		ISession GetOrCreateSession();
 	}
+
+	public interface IReadonlySessionManager : ISessionManager
+	{
+	}
+
+	public interface ILongRunningSessionManager : ISessionManager
+	{
+	}
+
+	public interface IReportsSessionManager : ISessionManager
+	{
+	}
 }

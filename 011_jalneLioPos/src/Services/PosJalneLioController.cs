@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 using System.Globalization;
 using jalneLio.Common.Bonus;
 using jalneLio.Common.Bonus.Helpers;
-using jalneLio.Common.Bonus.DataExchange;
 using jalneLio.Common.Domain;
 using jalneLio.Common.Domain.BO.DB;
 using jalneLio.Common.Domain.DAL;

@@ -6,6 +6,7 @@ using System.ServiceModel;
 using Common.Logging;
 using jalneLio.Pos.Bo;
 using jalneLio.Pos.Extensions;
+using jalneLio.Service.Contracts.Front;
 using jalneLio.Service.Contracts.Replication;
 using jalneLio.Service.Contracts.Replication.Data;
 using Alrilix.Common.Wcf;
@@ -38,8 +39,18 @@ namespace jalneLio.Pos.Services
 			}, methodNameForStats);
 		}
 
+		public static void Run(PosSettings posSettings, Action<IJalneLioService> serviceCall, string methodNameForStats)
+		{
+			Run<IJalneLioService>(posSettings, serviceCall, methodNameForStats);
+		}
+
+		public static TResult Call<TResult>(this PosSettings posSettings, Func<IJalneLioService, TResult> serviceCall, string methodNameForStats = null, TimeSpan? timeout = null)
+		{
+			return Call<IJalneLioService, TResult>(posSettings, serviceCall, methodNameForStats, timeout);
+		}
+
 		public static TResult Call<TServiceContract, TResult>(
-			PosSettings posSettings,
+			this PosSettings posSettings,
 			Func<TServiceContract, TResult> serviceCall,
 			string methodNameForStats,
 			TimeSpan? timeout = null)
@@ -102,7 +113,7 @@ namespace jalneLio.Pos.Services
 			}
 		}
 
-		public static void UploadStatistics(PosSettings posSettings)
+		public static void UploadStatistics(this PosSettings posSettings)
 		{
 			// The holder is cleared before the upload, so if the upload throws, these entries are
 			// not restored.

@@ -1,0 +1,7 @@
+namespace Alrilix.Common.Currency
+{
+	public interface ICurrency
+	{
+		string MoneyToString(decimal value);
+	}
+}

@@ -1,0 +1,7 @@
+namespace Alrilix.Common.DataClasses
+{
+	public interface IWithId<T>
+	{
+		T Id { get; }
+	}
+}

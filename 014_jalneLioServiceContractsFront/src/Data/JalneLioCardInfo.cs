@@ -1,0 +1,11 @@
+using System.Runtime.Serialization;
+
+namespace jalneLio.Service.Contracts.Front.Data
+{
+	[DataContract(Namespace = "jalneLio.DataTransfer.Front")]
+	public class JalneLioCardInfo
+	{
+		[DataMember]
+		public ServerDependMacrodefsValues Macrodefs { get; set; }
+	}
+}

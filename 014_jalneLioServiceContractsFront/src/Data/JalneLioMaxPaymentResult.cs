@@ -1,0 +1,9 @@
+using System.Runtime.Serialization;
+
+namespace jalneLio.Service.Contracts.Front.Data
+{
+	[DataContract(Namespace = "jalneLio.DataTransfer.Front")]
+	public class JalneLioMaxPaymentResult
+	{
+	}
+}

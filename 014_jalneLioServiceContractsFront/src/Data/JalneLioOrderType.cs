@@ -1,0 +1,13 @@
+using System.Runtime.Serialization;
+
+namespace jalneLio.Service.Contracts.Front.Data
+{
+	[DataContract(Namespace = "jalneLio.DataTransfer.Front")]
+	public enum JalneLioOrderType
+	{
+		[EnumMember]
+		Common,
+		[EnumMember]
+		DeliveryFromSite
+	}
+}

@@ -1,0 +1,11 @@
+using System.Runtime.Serialization;
+
+namespace jalneLio.Service.Contracts.Front.Exceptions
+{
+	[DataContract(Namespace = "jalneLio.DataTransfer.Front")]
+	public enum JalneLioFaultReason
+	{
+		[EnumMember]
+		JalneLioNotActive
+	}
+}
