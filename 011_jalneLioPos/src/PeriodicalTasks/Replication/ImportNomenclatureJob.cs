@@ -28,6 +28,9 @@ namespace jalneLio.Pos.PeriodicalTasks.Replication {
     public sealed class ImportNomenclatureJob : AbstractReplicationJob {
         protected override void Execute(Quartz.IJobExecutionContext context, PosSettings posSettings) {
             var nomenclature = GetNomenclature(posSettings);
+            if (nomenclature == null) {
+                return;
+            }
            
             var stopWatch = Stopwatch.StartNew();
             // Bulk-write mode: batched inserts, no flush or logging per change. The finally block
