@@ -16,8 +16,8 @@ namespace jalneLio.Common.Exceptions
         public const int UniqueConstraintViolationNumber = 2627;
 
         /// <summary>
-        /// Yields flattened aggregate members first, then the inner chain depth-first, then the
-        /// source itself last. The same exception can come out twice; callers only use Any, so that
+        /// Yields flattened aggregate members first, each with its own inner chain, then the inner
+        /// chain depth-first, then the source itself last. The same exception can come out twice; callers only use Any, so that
         /// is harmless.
         /// </summary>
         private static IEnumerable<Exception> Enumerate(Exception sourceException)
@@ -27,7 +27,10 @@ namespace jalneLio.Common.Exceptions
             {
                 foreach (var nestedException in aggregateException.Flatten().InnerExceptions)
                 {
-                    yield return nestedException;
+                    foreach (var outlivedException in Enumerate(nestedException))
+                    {
+                        yield return outlivedException;
+                    }
                 }
             }
 

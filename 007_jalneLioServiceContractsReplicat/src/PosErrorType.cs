@@ -1,10 +1,7 @@
 using System.Runtime.Serialization;
 
 namespace jalneLio.Service.Contracts.Replication.Data {
-    /// <summary>
-    /// The wire name is PosErrorInfo, not the type name.
-    /// </summary>
-    [DataContract(Name = "PosErrorInfo", Namespace = "jalneLio.DataTransfer.Replication")]
+    [DataContract(Name = "PosErrorType", Namespace = "jalneLio.DataTransfer.Replication")]
     public enum PosErrorType
     {
         [EnumMember]

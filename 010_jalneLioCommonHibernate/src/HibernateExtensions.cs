@@ -9,6 +9,7 @@ using NHibernate.Engine;
 using System.Collections;
 using System.Globalization;
 using System.IO;
+using System.Security;
 using System.Xml;
 using System.Data.SqlClient;
 using NLog;
@@ -319,6 +320,13 @@ namespace jalneLio.Common.Hibernate
                 sb.AppendLine($"IF @status >= 0 EXEC @status = sp_getapplock @resource = '{escapedUniqueResourceName}', @LockMode = 'Exclusive', @LockTimeout = 0;");
             } 
 
+            // When a later lock is refused, the ones granted before it are released again.
+            foreach (string uniqueResourceName in uniqueResourceNames)
+            {
+                string escapedUniqueResourceName = EscapeSqlString(uniqueResourceName.ToUpperInvariant());
+                sb.AppendLine($"IF @status < 0 AND APPLOCK_MODE('public', '{escapedUniqueResourceName}', 'Transaction') <> 'NoLock' EXEC sp_releaseapplock @resource = '{escapedUniqueResourceName}';");
+            }
+
             sb.Append("SELECT @status as status;");
             var hqlQuery = sb.ToString();
 
@@ -410,8 +418,8 @@ namespace jalneLio.Common.Hibernate
 
         /// <summary>
         /// The file path is resolved against FileUtil.GetCurrentDirPath(). The placeholders are
-        /// replaced as plain text before XML parsing. The timeout is formatted with the invariant
-        /// culture so it contains plain digits.
+        /// replaced before XML parsing, the connection string escaped as XML text. The timeout is
+        /// formatted with the invariant culture so it contains plain digits.
         /// </summary>
         public static Configuration ConfigureHibernate(string filePath, string connectionString, int commandTimeout)
         {
@@ -427,7 +435,7 @@ namespace jalneLio.Common.Hibernate
                 hbmConfigContent = reader.ReadToEnd();
             }
 
-            hbmConfigContent = hbmConfigContent.Replace("connection_string.placeholder", connectionString);
+            hbmConfigContent = hbmConfigContent.Replace("connection_string.placeholder", SecurityElement.Escape(connectionString));
             hbmConfigContent = hbmConfigContent.Replace("command_timeout.placeholder", commandTimeout.ToString(CultureInfo.InvariantCulture));
             XmlReader readerTextReader = XmlReader.Create(new StringReader(hbmConfigContent));
 

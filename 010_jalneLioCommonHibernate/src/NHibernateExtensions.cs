@@ -4,6 +4,7 @@ using NHibernate.Engine;
 using NHibernate.SqlCommand;
 using NHibernate.Util;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq.Expressions;
 using System.Linq;
 using System;
@@ -25,14 +26,35 @@ namespace jalneLio.Common.Hibernate
             projections = new[] { this.projection };
 
             // Strings and GUIDs are quoted, with embedded quotes doubled: O'Hara becomes
-            // 'O''Hara'. Other types go through StringHelper.ToString unchanged.
+            // 'O''Hara'. Other types are written as literals that read the same in any culture.
             if (typeof(T) == typeof(string) || typeof(T) == typeof(Guid))
             {
                 this.values = values.Select(v => $"'{Convert.ToString(v).Replace("'", "''")}'").ToArray();
             }
             else
             {
-                this.values = values.Select(v => v as object).ToArray();
+                this.values = values.Select(v => (object)ToSqlLiteral(v)).ToArray();
+            }
+        }
+
+        /// <summary>
+        /// Enums give their number, booleans 1 or 0, dates a quoted ISO 8601 text, and numbers
+        /// their invariant text: 1.5 stays 1.5 under a comma-decimal culture.
+        /// </summary>
+        private static string ToSqlLiteral(T value)
+        {
+            switch (value)
+            {
+                case Enum enumValue:
+                    return enumValue.ToString("D");
+                case bool boolValue:
+                    return boolValue ? "1" : "0";
+                case DateTime dateTime:
+                    return dateTime.ToString("\\'yyyy-MM-ddTHH:mm:ss.fff\\'", CultureInfo.InvariantCulture);
+                case DateTimeOffset dateTimeOffset:
+                    return dateTimeOffset.ToString("\\'yyyy-MM-ddTHH:mm:ss.fffffffzzz\\'", CultureInfo.InvariantCulture);
+                default:
+                    return Convert.ToString(value, CultureInfo.InvariantCulture);
             }
         }
 

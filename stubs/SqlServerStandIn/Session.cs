@@ -151,8 +151,8 @@ sealed class Session : IDisposable
 	}
 
 	/// <summary>Writes take SQLite's write lock when a client transaction first writes; reads before that see
-	/// committed data, as READ COMMITTED does.</summary>
-	void BeginWrite()
+	/// committed data, as READ COMMITTED does. An UPDLOCK read takes it too.</summary>
+	public void BeginWrite()
 	{
 		if (transaction != 0 && writeDatabase == null)
 		{

@@ -115,6 +115,8 @@ sealed class Translator(Session session)
 		switch (t)
 		{
 			case NamedTableReference n:
+				if (n.TableHints.Any(h => h.HintKind == TableHintKind.UpdLock))
+					session.BeginWrite();
 				var name = TableName(n.SchemaObject);
 				var alias = n.Alias?.Value;
 				scope.Add(new Source(alias ?? n.SchemaObject.BaseIdentifier.Value, session.Columns(name)));

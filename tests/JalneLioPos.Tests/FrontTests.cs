@@ -1,5 +1,7 @@
 using System;
 using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 using System.Xml.Linq;
 using jalneLio.Common.Domain.BO.DB;
 using jalneLio.Pos.Bo;
@@ -68,6 +70,16 @@ namespace jalneLio.Pos.Tests
 
 			Assert.Equal(1500m, f.Read(s => Repositories.PosOrderPayedEvent.TryGetBy(s, order.OrderId)).SumForBonus);
 			Assert.NotNull(f.Read(s => Repositories.PosOrderInfo.GetByOrderIdIfExists(s, order.OrderId)));
+
+			// Several cash registers register new orders at once: each takes its own code from the pool.
+			var orders = Enumerable.Range(0, 4).Select(i => PosFixture.Order(100 + i)).ToArray();
+			var start = new Barrier(orders.Length);
+			Task.WaitAll(orders.Select(o => Task.Factory.StartNew(() =>
+			{
+				start.SignalAndWait();
+				f.Front.RegisterPaidOrder(o);
+			}, TaskCreationOptions.LongRunning)).ToArray());
+			Assert.Equal(orders.Length, orders.Select(o => f.Read(s => Repositories.PosOrderInfo.GetByOrderIdIfExists(s, o.OrderId)).PromoCode).Distinct().Count());
 		}
 
 		[Fact]

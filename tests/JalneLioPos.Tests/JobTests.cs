@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
+using System.Runtime.Serialization;
 using jalneLio.Common.Domain.BO.DB;
 using jalneLio.Pos.Bo;
 using jalneLio.Pos.Extensions;
@@ -106,6 +107,8 @@ namespace jalneLio.Pos.Tests
 
 			var upload = f.StandInLog().Split('\n').Last(l => l.Contains("UploadStatistics"));
 			Assert.Matches(@"calls \[.*ActivateExternalId \d+ ms", upload);
+			// The uploaded statistics, errors included, describe themselves as a WCF service does.
+			new XsdDataContractExporter().Export(typeof(jalneLio.Service.Contracts.Replication.Data.PosStatistics));
 		}
 
 		[Fact]

@@ -263,6 +263,18 @@ namespace jalneLio.Pos.Tests
 			Assert.Equal(Resources.DefaultGuestName + ": open", footer(true, 0, null, null, false).Single());
 			Assert.Equal(Resources.DefaultGuestName + ": top", footer(true, 6000, DateTimeOffset.Now, null, false).Single());
 			Assert.Contains(Resources.BraratroBizIsTestOrganizationFooter, footer(true, 0, null, null, true).Last());
+			Assert.Equal(string.Empty, TemplateMacrodefsHelper.ApplyTemplateMacroDefs("{RankExpiredDate}", "Cafe", jalneLio.Common.Bonus.Interfaces.BonusRankResetInfo.Empty, "Base"));
+
+			// The comment and the footer of one order print the same bonus sum.
+			thresholds.Items[0].CommentText = "{BonusSum}";
+			thresholds.FooterForUnknownUser = "{BonusSum}";
+			var texts = footer(false, 0, null, null, false);
+			Assert.Equal(2, texts.Length);
+			Assert.Equal(texts[0], texts[1]);
+
+			// A guest below the lowest threshold holds the first rank, below the top one.
+			thresholds.Items[0].Threshold = 1000;
+			Assert.Equal(Resources.DefaultGuestName + ": closed", footer(true, 0, DateTimeOffset.Now, null, false).Last());
 		}
 	}
 }

@@ -148,10 +148,11 @@ namespace Alrilix.Service.Api.Common.Logging
             var memberExpression = expression.Body as MemberExpression;
             var unaryExpression = expression.Body as UnaryExpression;
 
-            if (memberExpression == null)
+            if (memberExpression == null && (unaryExpression?.NodeType == ExpressionType.Convert || unaryExpression?.NodeType == ExpressionType.ConvertChecked))
             {
-                // Only one conversion level is unwrapped. A cast of a cast still fails.
-                memberExpression = unaryExpression?.Operand as MemberExpression;
+                // Only one conversion level is unwrapped. A cast of a cast still fails, and so do
+                // other unary forms such as !flag or array.Length.
+                memberExpression = unaryExpression.Operand as MemberExpression;
             }
 
             if (memberExpression == null)

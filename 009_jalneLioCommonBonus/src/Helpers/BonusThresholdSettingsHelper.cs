@@ -70,8 +70,9 @@ namespace jalneLio.Common.Bonus.Helpers
             this.ShowComment = true;
             Items = settings.GetItems();
             // First() throws on an empty item list. The first item is the fallback rank when the
-            // total is below every threshold.
+            // total is below every threshold, and the second one is then the next rank.
             CurrentSettings = Items.First();
+            NextSettings = Items.Length > 1 ? Items[1] : null;
 
             // Items must be sorted by ascending Threshold, since the loop stops at the first one
             // above the total. Reaching a threshold exactly counts as reaching it. Example:
@@ -189,9 +190,8 @@ namespace jalneLio.Common.Bonus.Helpers
             var nextBonusRatio = "0";
             var nextThreshold = "0";
 
-            // Adds to BonusSum rather than setting it, so repeated calls on one instance print the
-            // running total.
-            this.BonusSum += IsUserBinded ? serverDependMacrodefsValues.Bonus : Util.GetSumByRatio(GetSumForBonuses(), currentRatio);
+            // Set on every call, so the comment and the footer of one order print the same sum.
+            this.BonusSum = IsUserBinded ? serverDependMacrodefsValues.Bonus : Util.GetSumByRatio(GetSumForBonuses(), currentRatio);
 
             decimal levelUpSum = 0.0m;
             if (NextSettings != null)

@@ -71,7 +71,7 @@ namespace jalneLio.Common.Bonus.Interfaces
         /// </summary>
         public bool IsTtlUnlimited
         {
-            get { return this.TimeLeftToResetBonusesRank.Hours >= Int32.MaxValue / 10; }
+            get { return this.TimeLeftToResetBonusesRank.TotalMinutes >= Int32.MaxValue / 10; }
         }
 
         /// <summary>

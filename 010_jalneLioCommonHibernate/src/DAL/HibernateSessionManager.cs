@@ -190,6 +190,8 @@ namespace jalneLio.Common.Hibernate.DAL
         {
             ForgetCurrentSessionInfo();
 
+            SessionEventDispatcher?.Rollback();
+
             var transaction = session.Transaction;
             if (transaction != null && transaction.IsActive)
             {
@@ -399,24 +401,37 @@ namespace jalneLio.Common.Hibernate.DAL
 
         public TResult CallInNewTransaction<TResult>(Func<ISession, TResult> func, DeadlockPriority deadlockPriority)
         {
+            var deadLockPriorityInterceptor = new DeadLockPriorityInterceptor(deadlockPriority);
             var session = this.EntitiesInterceptor != null
-                ? SessionFactory.WithOptions().Interceptor(this.EntitiesInterceptor)
-                    .Interceptor(new DeadLockPriorityInterceptor(deadlockPriority)).OpenSession()
-                : SessionFactory.WithOptions().Interceptor(new DeadLockPriorityInterceptor(deadlockPriority))
+                ? SessionFactory.WithOptions().Interceptor(this.EntitiesInterceptor).OpenSession()
+                : SessionFactory.WithOptions().Interceptor(deadLockPriorityInterceptor)
                     .OpenSession();
+
+            if (this.EntitiesInterceptor != null)
+            {
+                // A session has one interceptor, so beside the entities interceptor the priority is
+                // set when the work starts, inside the transaction.
+                deadLockPriorityInterceptor.SetSession(session);
+                var work = func;
+                func = s =>
+                {
+                    deadLockPriorityInterceptor.AfterTransactionBegin(s.Transaction);
+                    return work(s);
+                };
+            }
 
             return CallInNewTransactionInternal(session, func);
         }
 
         private TResult CallInNewTransactionInternal<TResult>(ISession session, Func<ISession, TResult> func)
         {
-            SetIsolationLevel(session);
-            session.BeginTransaction(IsolationLevel.ReadCommitted);
-            // Replaces the diagnostic entry of any outer transaction running on this thread.
-            RememberCurrentSessionInfo();
-
             try
             {
+                SetIsolationLevel(session);
+                session.BeginTransaction(IsolationLevel.ReadCommitted);
+                // Replaces the diagnostic entry of any outer transaction running on this thread.
+                RememberCurrentSessionInfo();
+
                 TResult funcResult;
 
                 funcResult = func(session);

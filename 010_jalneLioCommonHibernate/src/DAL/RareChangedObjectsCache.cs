@@ -28,6 +28,10 @@ namespace jalneLio.Common.Hibernate.DAL
 		/// MinValue forces a load on first access.
 		/// </summary>
 		private DateTime lastRefreshTime = DateTime.MinValue;
+		/// <summary>
+		/// Counts Reset calls, so a reload that a Reset overtook does not mark the cache fresh.
+		/// </summary>
+		private int resetsCount;
 		public readonly ISessionManager SessionManager;
 
 		protected RareChangedObjectsCache(ISessionManager sessionManager)
@@ -51,6 +55,7 @@ namespace jalneLio.Common.Hibernate.DAL
 
 		public void Reset()
 		{
+			Interlocked.Increment(ref resetsCount);
 			lastRefreshTime = DateTime.MinValue;
 		}
 
@@ -66,13 +71,15 @@ namespace jalneLio.Common.Hibernate.DAL
 			{
 				if (SystemTime.Now - lastRefreshTime <= AutoRefreshInterval)
 					return;
+				var resetsBeforeReload = Volatile.Read(ref resetsCount);
 				// When a session is given, the query runs in the caller's session and transaction.
 				IList<object> list = session == null
 					? SessionManager.CallTransacted(x => GetQuery().GetExecutableQueryOver(x).List<object>())
 					: GetQuery().GetExecutableQueryOver(session).List<object>();
 				Cache.Clear();
 				ProcessResult(list);
-				lastRefreshTime = SystemTime.Now;
+				if (resetsBeforeReload == Volatile.Read(ref resetsCount))
+					lastRefreshTime = SystemTime.Now;
 			}
 			catch (Exception ex)
 			{
@@ -120,6 +127,7 @@ namespace jalneLio.Common.Hibernate.DAL
 
 		void ITransactionNotificationListener.AfterRollback(ISession session, string transactionName)
 		{
+			changesByTransaction.TryRemove(transactionName, out _);
 		}
 
 		/// <summary>

@@ -7,7 +7,7 @@ using NHibernate.Util;
 namespace jalneLio.Common.Hibernate.DAL
 {
     /// <summary>
-    /// Buffers events per thread until Commit. Commit registers each event in EventsRegistry and
+    /// Buffers events per thread until Commit or Rollback. Commit registers each event in EventsRegistry and
     /// passes the new id to the scheduler. The buffers are thread-static, so only a Commit on the
     /// same thread sees them, whichever instance is used.
     /// </summary>
@@ -72,14 +72,27 @@ namespace jalneLio.Common.Hibernate.DAL
         
         public void Commit(ISession session)
         {
-            if (CompositeEvent.IntegrationEvents.Any())
-                DispatchInternal(session, CompositeEvent);
+            try
+            {
+                if (CompositeEvent.IntegrationEvents.Any())
+                    DispatchInternal(session, CompositeEvent);
 
-            foreach (var evt in SimpleEvents)
-                DispatchInternal(session, evt);
-            
-            // The buffers are cleared only after every event is handed over. If an exception
-            // occurs, they stay in place for the next Commit on this thread.
+                foreach (var evt in SimpleEvents)
+                    DispatchInternal(session, evt);
+            }
+            finally
+            {
+                // The buffers are cleared even if an exception occurs, so no later Commit on this
+                // thread hands the same events over again.
+                Rollback();
+            }
+        }
+
+        /// <summary>
+        /// Drops the events buffered on this thread, for a transaction that ends without Commit.
+        /// </summary>
+        public void Rollback()
+        {
             compositeEvent = null;
             simpleEvents = null;
         }

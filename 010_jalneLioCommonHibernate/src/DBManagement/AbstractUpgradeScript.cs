@@ -14,8 +14,8 @@ namespace jalneLio.Common.Hibernate.DBManagement
         /// {0} is the table and {1} the column, both placed inside quoted literals, so callers pass
         /// them through EscapeLiteral. The script passes through string.Format, so any literal
         /// brace added here must be doubled. It collects the column's constraints, default
-        /// constraints, indexes not backing a unique constraint, and statistics named like
-        /// _dta_stat into #dependencies, then drops each one.
+        /// constraints, indexes not backing a unique or primary key constraint, and statistics
+        /// named like _dta_stat into #dependencies, then drops each one.
         /// </summary>
         private const string DropConstraintsScript = @"
 DECLARE @tablename nvarchar(500), 
@@ -42,7 +42,7 @@ FROM sys.indexes i
 JOIN sys.index_columns ic ON ic.index_id = i.index_id and ic.object_id=i.object_id
 JOIN sys.columns c ON c.column_id = ic.column_id and c.object_id=i.object_id
 JOIN sys.objects o ON o.object_id = i.object_id
-where o.name = @tableName AND c.name = @columnname AND is_unique_constraint = 0 -- AND i.type=2 -- (uncomment for only non-clustered indexes)
+where o.name = @tableName AND c.name = @columnname AND is_unique_constraint = 0 AND is_primary_key = 0 -- AND i.type=2 -- (uncomment for only non-clustered indexes)
 
 INSERT INTO #dependencies
 SELECT s.NAME, 'S'
@@ -390,7 +390,7 @@ if (exists(select 1 from sys.fulltext_catalogs where name='FullTextCatalog'))
             {
                 var currentColumn = columnNames[index];
 
-                var partConditions = new List<string>();
+                var partConditions = new List<string> { "[" + currentColumn + "] IS NOT NULL" };
 
                 for (var subIndex = 0; subIndex < index; subIndex++)
                 {
@@ -404,7 +404,7 @@ if (exists(select 1 from sys.fulltext_catalogs where name='FullTextCatalog'))
                     partConditions.Add("[" + otherColumn + "] IS NULL");
                 }
 
-                conditions.Add("([" + currentColumn + "] IS NOT NULL AND " + string.Join(" AND ", partConditions) + ")");
+                conditions.Add("(" + string.Join(" AND ", partConditions) + ")");
             }
 
             if (canAllBeNull)

@@ -15,7 +15,10 @@ namespace jalneLio.Pos.Dal
 		/// </summary>
 		public string GetAndBlock(ISession session)
 		{
+			// The row stays update-locked until the transaction ends, so a concurrent call waits
+			// for it and then takes another code.
 			var availablePromoCode = session.QueryOver<AvailablePromoCode>()
+				.Lock().Upgrade
 				.Take(1)
 				.SingleOrDefault();
 			if (availablePromoCode == null)

@@ -104,7 +104,7 @@ namespace jalneLio.Pos.Services
         {
             return new FaultException<JalneLioPosServiceFault>(
                         new JalneLioPosServiceFault(errorMessage), new FaultReason(
-                    new FaultReasonText(string.Format(mainFrontMessage + " {0}{1}",
+                    new FaultReasonText(mainFrontMessage + string.Format(" {0}{1}",
                                         string.IsNullOrEmpty(frontMessage) ? "" : Environment.NewLine,
                                         frontMessage ?? ""),
                     CultureInfo.GetCultureInfo("ru-ru"))));

@@ -101,7 +101,17 @@ namespace jalneLio.Pos.Services
 
 		public void UpdateLastCallDate()
 		{
-			statistics.UpdateLastCallDate();
+			bool lockTaken = false;
+			try
+			{
+				lockObj.Enter(ref lockTaken);
+
+				statistics.UpdateLastCallDate();
+			}
+			finally
+			{
+				if (lockTaken) lockObj.Exit();
+			}
 		}
 
 		public void AddSyncCallInfo(PosSyncCallInfo syncCallInfo)
