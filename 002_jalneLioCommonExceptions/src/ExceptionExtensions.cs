@@ -17,8 +17,8 @@ namespace jalneLio.Common.Exceptions
 
         /// <summary>
         /// Yields flattened aggregate members first, each with its own inner chain, then the inner
-        /// chain depth-first, then the source itself last. The same exception can come out twice; callers only use Any, so that
-        /// is harmless.
+        /// chain depth-first, then the source itself last. The same exception can come out twice;
+        /// callers only use Any, so that is harmless.
         /// </summary>
         private static IEnumerable<Exception> Enumerate(Exception sourceException)
         {

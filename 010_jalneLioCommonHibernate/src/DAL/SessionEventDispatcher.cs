@@ -7,8 +7,8 @@ using NHibernate.Util;
 namespace jalneLio.Common.Hibernate.DAL
 {
     /// <summary>
-    /// Buffers events per thread until Commit or Rollback. Commit registers each event in EventsRegistry and
-    /// passes the new id to the scheduler. The buffers are thread-static, so only a Commit on the
+    /// Buffers events per thread until Commit or Rollback. Commit registers each event in
+    /// EventsRegistry and passes the new id to the scheduler. The buffers are thread-static, so only a Commit on the
     /// same thread sees them, whichever instance is used.
     /// </summary>
     public class SessionEventDispatcher : ISessionEventDispatcher
