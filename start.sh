@@ -14,7 +14,7 @@ dotnet stubs/SqlServerStandIn/bin/Release/net10.0/SqlServerStandIn.dll 14330 "$d
 pids+=($!)
 mono stubs/LoyaltyServerStandIn/bin/Release/net48/LoyaltyServerStandIn.exe http://localhost:8780/ > "$data/loyalty-standin.log" 2>&1 &
 pids+=($!)
-cd 003_jalneLioPosWinService/bin/Release/net48
+cd jalneLio.Pos.WinService/bin/Release/net48
 MONO_IOMAP=all mono-service --debug -l:"$data/service.lock" JalneLioPosService.exe &
 pids+=($!)
 wait "${pids[2]}"

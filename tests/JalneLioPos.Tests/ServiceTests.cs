@@ -17,7 +17,7 @@ namespace jalneLio.Pos.Tests
 		public void ServiceStartsOpensItsEndpointsAndStopsTwiceOnOneDatabase()
 		{
 			var configuration = Path.GetFileName(Path.GetDirectoryName(PosFixture.BaseDir.TrimEnd('/', '\\')));
-			var folder = Path.GetFullPath(Path.Combine(PosFixture.BaseDir, "../../../../../003_jalneLioPosWinService/bin", configuration, "net48"));
+			var folder = Path.GetFullPath(Path.Combine(PosFixture.BaseDir, "../../../../../jalneLio.Pos.WinService/bin", configuration, "net48"));
 			for (var start = 1; start <= 2; start++)
 			{
 				var output = new StringBuilder();
