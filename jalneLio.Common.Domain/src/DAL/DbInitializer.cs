@@ -231,8 +231,8 @@ END
 
 		private bool WorkingDbExists(SqlConnection connection)
 		{
-			const string checkdatabasesetadministration = "select count(*) from sysdatabases where name = @DATABASE_NAME";
-			using (var command = new SqlCommand(checkdatabasesetadministration, connection))
+			const string databaseExistsQuery = "select count(*) from sysdatabases where name = @DATABASE_NAME";
+			using (var command = new SqlCommand(databaseExistsQuery, connection))
 			{
 				command.Parameters.Add("DATABASE_NAME", SqlDbType.NVarChar).Value = this.databaseName;
 				return ((int)command.ExecuteScalar()) > 0;
@@ -300,11 +300,10 @@ LOG ON (NAME = ''' + @DATABASE_NAME + '_log'', FILENAME = ''' + @dbFolder + @DAT
 	END CATCH
 END CATCH";
 
-		  const string createdbsetadministration = query;
-			using (var command = new SqlCommand(createdbsetadministration, connection))
+			using (var command = new SqlCommand(query, connection))
 			{
 				command.Parameters.Add("DATABASE_NAME", SqlDbType.NVarChar).Value = this.databaseName;
-				Log.Debug($"Creating database: {this.databaseName} ({createdbsetadministration})");
+				Log.Debug($"Creating database: {this.databaseName} ({query})");
 				command.ExecuteNonQuery();
 				Log.Debug($"DB {this.databaseName} created");
 			}
