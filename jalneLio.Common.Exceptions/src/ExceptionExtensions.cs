@@ -27,9 +27,9 @@ namespace jalneLio.Common.Exceptions
             {
                 foreach (var nestedException in aggregateException.Flatten().InnerExceptions)
                 {
-                    foreach (var outlivedException in Enumerate(nestedException))
+                    foreach (var chainedException in Enumerate(nestedException))
                     {
-                        yield return outlivedException;
+                        yield return chainedException;
                     }
                 }
             }
@@ -38,9 +38,9 @@ namespace jalneLio.Common.Exceptions
             // when the extension is called.
             if (sourceException.InnerException != null)
             {
-                foreach (var outlivedException in Enumerate(sourceException.InnerException))
+                foreach (var chainedException in Enumerate(sourceException.InnerException))
                 {
-                    yield return outlivedException;
+                    yield return chainedException;
                 }
             }
 
