@@ -40,7 +40,7 @@ namespace jalneLio.Pos.WinService
 			AppDomain.CurrentDomain.UnhandledException += CurrentDomain_UnhandledException;
 			// Process-wide: applies to every outgoing TLS connection made through
 			// ServicePointManager.
-			ServicePointManager.ServerCertificateValidationCallback = IgnoreCertificateErrorHandler;
+			ServicePointManager.ServerCertificateValidationCallback = ValidateServerCertificate;
 			WindowsServiceHelper.RunAsServiceOrConsole<JalneLioPosService>();
 		}
 
@@ -86,7 +86,7 @@ namespace jalneLio.Pos.WinService
 		/// Accepts a certificate only when there are no policy errors. Any error is logged and the
 		/// certificate is rejected.
 		/// </summary>
-		private static bool IgnoreCertificateErrorHandler(object sender, X509Certificate certificate, X509Chain chain, SslPolicyErrors sslPolicyErrors)
+		private static bool ValidateServerCertificate(object sender, X509Certificate certificate, X509Chain chain, SslPolicyErrors sslPolicyErrors)
 		{
 			if (sslPolicyErrors == SslPolicyErrors.None)
 			{
