@@ -207,14 +207,14 @@ namespace jalneLio.Pos.WinService
 
 			this.Installers.Add(process);
 			this.Installers.Add(service);
-			this.Committed += WinServiceHostInstaller_Committed;
+			this.Committed += JalneLioPosServiceInstaller_Committed;
 		}
 
 		/// <summary>
 		/// Runs only after a successful commit. It starts the service by the installer's
 		/// ServiceName and throws if the service cannot be started.
 		/// </summary>
-		static void WinServiceHostInstaller_Committed(object sender, System.Configuration.Install.InstallEventArgs e)
+		static void JalneLioPosServiceInstaller_Committed(object sender, System.Configuration.Install.InstallEventArgs e)
 		{
 			var controller = new ServiceController(ServiceName);
 			controller.Start();
