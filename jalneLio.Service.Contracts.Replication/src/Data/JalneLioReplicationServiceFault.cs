@@ -16,8 +16,8 @@ namespace jalneLio.Service.Contracts.Replication.Data
         /// Applies string.Format placeholders: ("Org {0} missing", "7") gives "Org 7 missing". A
         /// placeholder index with no matching argument throws FormatException.
         /// </summary>
-        public JalneLioReplicationServiceFault(string message, params object[] parametes)
-            :this(string.Format(message, parametes))
+        public JalneLioReplicationServiceFault(string message, params object[] parameters)
+            :this(string.Format(message, parameters))
         {
             
         }
