@@ -51,9 +51,7 @@ namespace Alrilix.Service.Api.Common
                 using (var jsonReader = new JsonTextReader(reader))
                 {
                     var serializer = JsonSerializer.Create(SerializerSettings);
-                    var result = serializer.Deserialize<T>(jsonReader);
-
-                    return result;
+                    return serializer.Deserialize<T>(jsonReader);
                 }
             }
         }
