@@ -89,9 +89,7 @@ namespace Alrilix.Service.Api.Common.Logging
         /// <param name="organizationExternalId">Внешний идентификатор организации, который оперделяет терминала и или план</param>
         public static OrderLogContext FromOrganizationExternalId(string organizationExternalId)
         {
-            // The literal "none" equals NoneOrderId. Changing the constant does not change this
-            // literal.
-            return new OrderLogContext(organizationExternalId,"none");
+            return new OrderLogContext(organizationExternalId, NoneOrderId);
         }
 
         /// <summary>
@@ -100,9 +98,8 @@ namespace Alrilix.Service.Api.Common.Logging
         /// <param name="orderId">Идентификатор заказа</param>
         public static OrderLogContext FromOrderId(string orderId)
         {
-            // The argument order is organization first, then order. The literal "none" equals
-            // NoneOrganizationExternalId.
-            return new OrderLogContext("none", orderId);
+            // The argument order is organization first, then order.
+            return new OrderLogContext(NoneOrganizationExternalId, orderId);
         }
     }
 }
