@@ -27,7 +27,7 @@ namespace Alrilix.Service.Api.Common
         /// Значения для подписок Яндекс.Диалоги и Сбер.Канал. Тот же функционал используется для 
         /// оплаты заказа через Сбербанк Бизнес-онлайн, но с другими значениями меток (source=backuporder; medium=henek; campaign=dialog).  
         /// </summary>
-        public static UtmLabels GetLabesForSubscription(string channel)
+        public static UtmLabels GetLabelsForSubscription(string channel)
         {
             // Only source and medium are set. The other three stay null and are left out of every
             // output format.
