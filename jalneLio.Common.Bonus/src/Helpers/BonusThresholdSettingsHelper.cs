@@ -211,14 +211,14 @@ namespace jalneLio.Common.Bonus.Helpers
                         // The current and next ratios are passed as the before and after ratios.
                         // The level-up sum is therefore the next rank's ratio gain applied to the
                         // guest's total.
-                        var bonusSum = new BonusHelper(
+                        var bonusHelper = new BonusHelper(
                             GetSumForBonuses(),
                             serverDependMacrodefsValues.FullOrdersSum,
                             currentRatio,
                             this.CurrentSettings.BonusRatio,
                             this.NextSettings.BonusRatio);
 
-                        levelUpSum = bonusSum.LevelUpBonusSum;
+                        levelUpSum = bonusHelper.LevelUpBonusSum;
                     }
                     else
                     {
@@ -255,8 +255,8 @@ namespace jalneLio.Common.Bonus.Helpers
                 // Registration time plus TTL is read as server local time and moved to the
                 // organization zone. The ticks are wrapped as Local only for printing. A
                 // registration time of Utc kind makes ConvertTime throw here.
-                var convert = new DateTime(TimeZoneInfo.ConvertTime(promoCodeRegistrationTime.Value.AddMinutes(localLife), TimeZoneInfo.Local, organizationTimeZone).Ticks, DateTimeKind.Local);
-                codeWithTime = order.PromoCode + Environment.NewLine + string.Format(Resources.PromoCodeLifeTimeText, convert.ToString("H:mm:ss dd.MM.yyyy"), localLife);
+                var validUntil = new DateTime(TimeZoneInfo.ConvertTime(promoCodeRegistrationTime.Value.AddMinutes(localLife), TimeZoneInfo.Local, organizationTimeZone).Ticks, DateTimeKind.Local);
+                codeWithTime = order.PromoCode + Environment.NewLine + string.Format(Resources.PromoCodeLifeTimeText, validUntil.ToString("H:mm:ss dd.MM.yyyy"), localLife);
             }
             else
             {
