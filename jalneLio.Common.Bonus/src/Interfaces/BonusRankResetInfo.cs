@@ -101,17 +101,17 @@ namespace jalneLio.Common.Bonus.Interfaces
         /// <param name="obj">объект сравнения</param>
         public override bool Equals(Object obj)
         {
-            BonusRankResetInfo retVal = obj as BonusRankResetInfo;
+            BonusRankResetInfo other = obj as BonusRankResetInfo;
 
-            if (retVal == null)
+            if (other == null)
             {
                 return false;
             }
 
             // Only the time left and the hold sum are compared. Two instances made at different
             // moments, with the same remaining time, are equal.
-            return retVal.TimeLeftToResetBonusesRank == this.TimeLeftToResetBonusesRank
-                && retVal.MinOrderSumToHoldCurrentRank == this.MinOrderSumToHoldCurrentRank;
+            return other.TimeLeftToResetBonusesRank == this.TimeLeftToResetBonusesRank
+                && other.MinOrderSumToHoldCurrentRank == this.MinOrderSumToHoldCurrentRank;
         }
 
         /// <summary>
