@@ -64,7 +64,7 @@ namespace jalneLio.Common.Hibernate.DAL
 				throw new ArgumentException("Connection should be instance of DbConnection");
 			// Schema and catalog are null. GetTableMetadata returns null for a missing table,
 			// which is read as false.
-			return new DatabaseMetadata((System.Data.Common.DbConnection)connection, GetDialect(), true).GetTableMetadata(tableName, (string)null, (string)null, false) != null;
+			return new DatabaseMetadata((System.Data.Common.DbConnection)connection, GetDialect(), true).GetTableMetadata(tableName, null, null, false) != null;
 		}
 
 		private bool ColumnExists(string tableName, string columnName, IDbConnection connection)
@@ -77,7 +77,7 @@ namespace jalneLio.Common.Hibernate.DAL
 				throw new ArgumentNullException(nameof(connection));
 			if (!(connection is System.Data.Common.DbConnection))
 				throw new ArgumentException("Connection should be instance of DbConnection");
-			var metadata = new DatabaseMetadata((System.Data.Common.DbConnection)connection, GetDialect(), true).GetTableMetadata(tableName, (string)null, (string)null, false);
+			var metadata = new DatabaseMetadata((System.Data.Common.DbConnection)connection, GetDialect(), true).GetTableMetadata(tableName, null, null, false);
 			// A missing table also counts as a missing column.
 			return metadata?.GetColumnMetadata(columnName) != null;
 		}
@@ -91,7 +91,7 @@ namespace jalneLio.Common.Hibernate.DAL
 			if (this.KeepFactoryAfterUpgrade)
 				return;
 			ISessionFactory sessionFactory = this.sessionFactory;
-			this.sessionFactory = (ISessionFactory)null;
+			this.sessionFactory = null;
 			sessionFactory.Close();
 			sessionFactory.Dispose();
 		}
@@ -102,7 +102,7 @@ namespace jalneLio.Common.Hibernate.DAL
 			// when the table is absent or empty.
 			bool tableExists = this.TableExists("DBVersion", connection);
 			this.UpdateDbVersionColumns(connection, tableExists);
-			DBVersion dbVersion = (DBVersion)null;
+			DBVersion dbVersion = null;
 			if (tableExists)
 				dbVersion = this.TryGetDbVersion();
 			return dbVersion;
@@ -110,8 +110,8 @@ namespace jalneLio.Common.Hibernate.DAL
 
 		private DBVersion TryGetDbVersion()
 		{
-            DBVersion dbVersion = (DBVersion)null;
-			this.SessionManager.RunTransacted((Action<ISession>)(session =>
+            DBVersion dbVersion = null;
+			SessionManager.RunTransacted(session =>
 			{
 				// Only one row is read, and there is no ordering, so the table is expected to hold
 				// a single version row.
@@ -120,7 +120,7 @@ namespace jalneLio.Common.Hibernate.DAL
 					.List<DBVersion>();
 				if (list != null && list.Count > 0)
 					dbVersion = list[0];
-			}));
+			});
 			return dbVersion;
 		}
 
@@ -136,7 +136,7 @@ namespace jalneLio.Common.Hibernate.DAL
 				if (dbVersion != null)
 					return;
 				dbVersion = new DBVersion();
-				session.Save((object)dbVersion);
+				session.Save(dbVersion);
 			});
 			return dbVersion;
 		}
@@ -172,7 +172,7 @@ namespace jalneLio.Common.Hibernate.DAL
 
 		private List<string> GenerateUpdateScript(NHibernate.Dialect.Dialect dialect, IDbConnection connection)
         {
-            List<string> stringList = new List<string>();
+            List<string> scripts = new List<string>();
             if (connection != null)
             {
                 if (!(connection is System.Data.Common.DbConnection))
@@ -180,17 +180,17 @@ namespace jalneLio.Common.Hibernate.DAL
             }
             // With no connection or on a fresh database the full creation script is produced.
             // Otherwise a diff against the live metadata is produced.
-            DatabaseMetadata databaseMetadata = connection == null || this.IsFreshDb ? (DatabaseMetadata)null : new DatabaseMetadata((System.Data.Common.DbConnection)connection, dialect, true);
-			foreach (string str1 in databaseMetadata == null ? this.Configuration.GenerateSchemaCreationScript(dialect) : this.Configuration.GenerateSchemaUpdateScript(dialect, (IDatabaseMetadata)databaseMetadata))
+            DatabaseMetadata databaseMetadata = connection == null || IsFreshDb ? null : new DatabaseMetadata((System.Data.Common.DbConnection)connection, dialect, true);
+			foreach (string statement in databaseMetadata == null ? Configuration.GenerateSchemaCreationScript(dialect) : Configuration.GenerateSchemaUpdateScript(dialect, databaseMetadata))
 			{
-				string str2 = str1;
+				string script = statement;
 				// Only create table statements are rewritten, case-insensitively. For example
 				// "primary key (Id)" becomes "primary key nonclustered (Id)".
-				if (new Regex("(?i)\\s*create\\s+table\\b.*").IsMatch(str1))
-					str2 = Regex.Replace(str1, "(?i)\\b(primary\\s+key)\\b", "$1 nonclustered");
-				stringList.Add(str2);
+				if (new Regex("(?i)\\s*create\\s+table\\b.*").IsMatch(statement))
+					script = Regex.Replace(statement, "(?i)\\b(primary\\s+key)\\b", "$1 nonclustered");
+				scripts.Add(script);
 			}
-			return stringList;
+			return scripts;
 		}
 	}
 }
