@@ -34,8 +34,7 @@ namespace jalneLio.Common.Hibernate.DAL
         /// </summary>
         private static void GenerateIdIfEmpty(IEntity entity)
         {
-            Guid empty = Guid.Empty;
-            if (!empty.Equals((object)entity.Id))
+            if (!Guid.Empty.Equals(entity.Id))
                 return;
             entity.Id = Util.NewSequentialGuid();
         }
@@ -44,17 +43,15 @@ namespace jalneLio.Common.Hibernate.DAL
 		{
             if (session.GetLogOnAddOrUpdateEnabled())
 				log.Trace(string.Format("Entity {0} add requested.", entity));
-            Repository<T>.GenerateIdIfEmpty((IEntity)entity);
-            // The cast goes through object because TSubClass is constrained to T only via the base
-            // signature.
-            this.SaveEntity(session, (T)(object)entity);
+            GenerateIdIfEmpty(entity);
+            SaveEntity(session, entity);
 			return entity;
 		}
 
 		protected static TEntity ValidateEntityFound<TEntity>(TEntity entity, string errorMessage, string frontMessage,
 			params object[] p) where TEntity : class, IEntity
 		{
-			if ((object)entity == null)
+			if (entity == null)
 				throw new DataAccessException(Util.GetMessage(errorMessage, p), Util.GetMessage(frontMessage, p));
 
 			return entity;
@@ -85,7 +82,7 @@ namespace jalneLio.Common.Hibernate.DAL
 		{
 			if (session.GetLogOnAddOrUpdateEnabled())
 				Log.Trace(string.Format("Entity {0} add requested.", entity));
-			this.SaveEntity(session, (TEntity)(object)entity);
+			SaveEntity(session, entity);
 			return entity;
 		}
 
@@ -136,8 +133,7 @@ namespace jalneLio.Common.Hibernate.DAL
 
 		public virtual TEntity TryGetById(ISession session, TKey id)
 		{
-			var instance = session.Get<TEntity>(id);
-			return instance;
+			return session.Get<TEntity>(id);
 		}
 
 		public virtual bool Exists(ISession session, Type entityType, TKey id)
@@ -146,12 +142,11 @@ namespace jalneLio.Common.Hibernate.DAL
 				throw new ArgumentNullException(nameof(session));
 			// The table comes from the persister of entityType, not TEntity, and must have a
 			// column named id. The query uses T-SQL syntax, and the id is bound as a parameter.
-			var s = HibernateUtil.GetPersisterForType(session, entityType);
-			string tableName = ((ILockable)s).RootTableName;
-			object id1 = (object)id;
+			var persister = HibernateUtil.GetPersisterForType(session, entityType);
+			string tableName = ((ILockable)persister).RootTableName;
 			string sql = string.Format(
 				"if exists (select * from {0} where id=:id) select 1 else select 0", tableName);
-			return session.CreateSQLQuery(sql).SetParameter("id", id1).UniqueResult<int>() == 1;
+			return session.CreateSQLQuery(sql).SetParameter("id", (object)id).UniqueResult<int>() == 1;
 		}
 
 		/// <summary>
@@ -169,10 +164,10 @@ namespace jalneLio.Common.Hibernate.DAL
 			Util.RunByBlocks(new HashSet<TKey>(ids), 2000, (idsArray) =>
 			{
 				var q = session.CreateCriteria(typeof(TEntity))
-					 .Add((ICriterion)Restrictions.In("Id", (ICollection)idsArray))
+					 .Add(Restrictions.In("Id", (ICollection)idsArray))
 					 .SetResultTransformer(Transformers.RootEntity);
 				if (!includeDeleted)
-					q.Add((ICriterion)HibernateUtil.GetDeletionCriterion(false));
+					q.Add(HibernateUtil.GetDeletionCriterion(false));
 				result.UnionWith(q.List<TEntity>());
 			});
 			return result;
@@ -181,7 +176,7 @@ namespace jalneLio.Common.Hibernate.DAL
 		protected static TEntity ValidateEntityFound(TEntity entity, string errorMessage, string frontMessage,
 			params object[] p)
 		{
-			if ((object)entity == null)
+			if (entity == null)
 				throw new DataAccessException(Util.GetMessage(errorMessage, p), Util.GetMessage(frontMessage, p));
 			return entity;
 		}
