@@ -78,14 +78,14 @@ namespace jalneLio.Common.Hibernate.DAL
 		private bool SetFieldsIfNeeded(object entity, object[] currentState, string[] propertyNames)
 		{
 			var fieldOptions = GetAutoUpdateFieldsOptions(entity);
-			bool isDirectiedChanged = false;
+			bool isStateChanged = false;
 
 			if (fieldOptions.SetRevision)
 			{
 				// The generator is reset in AfterTransactionCompletion.
 				long entityRevision = revisionGenerator.GetOrInitNewRevision();
 				SetValue(currentState, propertyNames, "Revision", entityRevision);
-				isDirectiedChanged = true;
+				isStateChanged = true;
 			}
 
 			if (fieldOptions.SetDateTime)
@@ -105,10 +105,10 @@ namespace jalneLio.Common.Hibernate.DAL
 
 				if (fieldOptions.SetWhenUpdated)
 					SetValue(currentState, propertyNames, "WhenUpdated", dateTimePatch);
-				isDirectiedChanged = true;
+				isStateChanged = true;
 			}
 
-			return isDirectiedChanged;
+			return isStateChanged;
 		}
 
 		private AutoUpdateFieldsOptions GetAutoUpdateFieldsOptions(object entity)
@@ -124,28 +124,28 @@ namespace jalneLio.Common.Hibernate.DAL
         public override bool OnFlushDirty(object entity, object id, object[] currentState, object[] previousState, string[] propertyNames, IType[] types)
         {
             // Entities without a Guid id skip the listeners but still get their fields stamped.
-            if (!TryCastToGuid(id, out Guid id1))
+            if (!TryCastToGuid(id, out Guid guidId))
                 return this.SetFieldsIfNeeded(entity, currentState, propertyNames);
             foreach (ISessionNotificationListener notificationListener in this.listeners)
-                notificationListener.OnSaveOrUpdate(this.sessionManager.GetOrCreateSession(), entity, id1, currentState, previousState, propertyNames, types);
+                notificationListener.OnSaveOrUpdate(this.sessionManager.GetOrCreateSession(), entity, guidId, currentState, previousState, propertyNames, types);
             return this.SetFieldsIfNeeded(entity, currentState, propertyNames);
         }
 
         public override bool OnSave(object entity, object id, object[] state, string[] propertyNames, IType[] types)
         {
-            if (!TryCastToGuid(id, out Guid id1))
+            if (!TryCastToGuid(id, out Guid guidId))
                 return this.SetFieldsIfNeeded(entity, state, propertyNames);
             foreach (ISessionNotificationListener notificationListener in this.listeners)
-                notificationListener.OnSaveOrUpdate(this.sessionManager.GetOrCreateSession(), entity, id1, state, (object[])null, propertyNames, types);
+                notificationListener.OnSaveOrUpdate(this.sessionManager.GetOrCreateSession(), entity, guidId, state, null, propertyNames, types);
             return this.SetFieldsIfNeeded(entity, state, propertyNames);
         }
 
         public override void OnDelete(object entity, object id, object[] state, string[] propertyNames, IType[] types)
         {
-            if (!TryCastToGuid(id, out Guid id1))
+            if (!TryCastToGuid(id, out Guid guidId))
                 return;
             foreach (ISessionNotificationListener notificationListener in this.listeners)
-                notificationListener.OnDelete(this.sessionManager.GetOrCreateSession(), entity, id1);
+                notificationListener.OnDelete(this.sessionManager.GetOrCreateSession(), entity, guidId);
         }
 
 		protected virtual void SetValue(object[] state, string[] propertyNames, string propertyToSet, object value)
