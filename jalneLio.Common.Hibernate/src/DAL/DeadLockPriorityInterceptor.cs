@@ -27,8 +27,7 @@ namespace jalneLio.Common.Hibernate.DAL
                 // SqlClient rejects a command on a connection with an open local transaction
                 // unless the command is enlisted in it.
                 session.Transaction.Enlist(command);
-                var query =  $"SET DEADLOCK_PRIORITY {priority}";
-                command.CommandText = query;
+                command.CommandText = $"SET DEADLOCK_PRIORITY {priority}";
                 command.ExecuteNonQuery();
             }
         }

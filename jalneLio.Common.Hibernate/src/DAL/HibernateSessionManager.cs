@@ -432,9 +432,7 @@ namespace jalneLio.Common.Hibernate.DAL
                 // Replaces the diagnostic entry of any outer transaction running on this thread.
                 RememberCurrentSessionInfo();
 
-                TResult funcResult;
-
-                funcResult = func(session);
+                TResult funcResult = func(session);
 
                 CommitTransaction(session);
                 return funcResult;
@@ -509,8 +507,7 @@ namespace jalneLio.Common.Hibernate.DAL
         /// </summary>
         public static string GetTransactionName()
         {
-            string guid = Thread.CurrentThread.ManagedThreadId.ToString(CultureInfo.InvariantCulture);
-            return guid;
+            return Thread.CurrentThread.ManagedThreadId.ToString(CultureInfo.InvariantCulture);
         }
     }
 }
