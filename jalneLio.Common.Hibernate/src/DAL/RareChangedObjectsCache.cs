@@ -104,7 +104,7 @@ namespace jalneLio.Common.Hibernate.DAL
 			string transactionName = HibernateSessionManager.GetTransactionName();
 			if (string.IsNullOrEmpty(transactionName))
 				return;
-			changesByTransaction.TryAdd((string)transactionName, true);
+			changesByTransaction.TryAdd(transactionName, true);
 		}
 
 		void ISessionNotificationListener.OnDelete(ISession session, object entity, Guid id)
@@ -114,7 +114,7 @@ namespace jalneLio.Common.Hibernate.DAL
 			string transactionName = HibernateSessionManager.GetTransactionName();
 			if (string.IsNullOrEmpty(transactionName))
 				return;
-			changesByTransaction.TryAdd((string)transactionName, true);
+			changesByTransaction.TryAdd(transactionName, true);
 		}
 
 		void ITransactionNotificationListener.AfterCommit(ISession session, string transactionName)

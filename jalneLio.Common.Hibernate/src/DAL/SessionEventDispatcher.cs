@@ -13,7 +13,7 @@ namespace jalneLio.Common.Hibernate.DAL
     /// </summary>
     public class SessionEventDispatcher : ISessionEventDispatcher
     {
-        private const int Unregistred = -1;
+        private const int Unregistered = -1;
         private readonly IEventScheduler scheduler;
         private static readonly ILog log = LogManager.GetLogger(typeof (SessionEventDispatcher));
 
@@ -100,7 +100,7 @@ namespace jalneLio.Common.Hibernate.DAL
         private void DispatchInternal(ISession session, ConcreteIntegrationEvent @event)
         {
             long eventId = Register(session);
-            if (eventId == Unregistred)
+            if (eventId == Unregistered)
                 return;
 
             scheduler.Schedule(eventId, @event);
@@ -109,7 +109,7 @@ namespace jalneLio.Common.Hibernate.DAL
         private void DispatchInternal(ISession session, object @event)
         {
             long eventId = Register(session);
-            if (eventId == Unregistred)
+            if (eventId == Unregistered)
                 return;
 
             scheduler.Schedule(eventId, @event);
@@ -128,7 +128,7 @@ namespace jalneLio.Common.Hibernate.DAL
             catch (System.Exception ex)
             {
                 log.Warn(ex);
-                return Unregistred;
+                return Unregistered;
             }
         }
     }
