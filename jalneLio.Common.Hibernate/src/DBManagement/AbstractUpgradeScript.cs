@@ -532,7 +532,7 @@ if (exists(select 1 from sys.fulltext_catalogs where name='FullTextCatalog'))
         /// </summary>
         protected void DropDefaultConstraints(string table, string column)
         {
-            foreach (var columnName in CurrentSessionManager.CallTransacted(session => session.CreateSQLQuery(@"
+            foreach (var constraintName in CurrentSessionManager.CallTransacted(session => session.CreateSQLQuery(@"
                 select dc.Name ConstraintName
                 from sys.default_constraints dc 
                 join sys.tables t on dc.parent_object_id= t.object_id 
@@ -542,8 +542,7 @@ if (exists(select 1 from sys.fulltext_catalogs where name='FullTextCatalog'))
                 .SetParameter("columnName", column)
                 .List<string>()))
             {
-                // Each value here is a constraint name returned by the query above.
-                DropConstraint(table, columnName);
+                DropConstraint(table, constraintName);
             }
         }
 

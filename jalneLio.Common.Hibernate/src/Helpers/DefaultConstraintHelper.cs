@@ -58,9 +58,9 @@ where t.name = :tableName AND (:columnName is null OR c.name = :columnName)
             // into the statement as raw SQL, so it must be a valid expression such as 0 or
             // getdate().
             var newConstraintName = $"DF_{tableName}_{column}";
-            var newConstrainSql = $"ALTER TABLE [{EscapeName(tableName)}] ADD CONSTRAINT [{EscapeName(newConstraintName)}] DEFAULT {defaultValue} FOR [{EscapeName(column)}]";
+            var newConstraintSql = $"ALTER TABLE [{EscapeName(tableName)}] ADD CONSTRAINT [{EscapeName(newConstraintName)}] DEFAULT {defaultValue} FOR [{EscapeName(column)}]";
 
-            var qnew = session.CreateSQLQuery(newConstrainSql);
+            var qnew = session.CreateSQLQuery(newConstraintSql);
             qnew.ExecuteUpdate();
         }
 
@@ -84,12 +84,12 @@ where t.name = :tableName AND (:columnName is null OR c.name = :columnName)
                 throw new ArgumentNullException(nameof(tableName));
             }
 
-            var queryGetUniqueKeys = session.CreateSQLQuery(requestDefaultConstraints)
+            var queryGetDefaultConstraints = session.CreateSQLQuery(requestDefaultConstraints)
                                                     .SetString("tableName", tableName)
                                                     .SetString("columnName", columnName)
                                         .SetResultTransformer(Transformers.AliasToBean<ColumnConstraint>());
 
-            return queryGetUniqueKeys.List<ColumnConstraint>();
+            return queryGetDefaultConstraints.List<ColumnConstraint>();
         }
     }
 
