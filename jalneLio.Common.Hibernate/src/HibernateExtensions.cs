@@ -69,14 +69,13 @@ namespace jalneLio.Common.Hibernate
             bool first = true;
             foreach (var value in values)
             {
-                var val = (object)value;
                 if (!first)
                 {
                     sb.Append(",");
                 }
 
                 sb.Append("'")
-                    .Append(EscapeSqlString(Convert.ToString(val)))
+                    .Append(EscapeSqlString(Convert.ToString(value)))
                     .Append("'");
 
                 first = false;
@@ -244,7 +243,7 @@ namespace jalneLio.Common.Hibernate
             var role = NHibernate.Util.StringHelper.Qualify(ownerType.FullName, collectionFieldName);
             var persister = sessionFactory.GetCollectionPersister(role);
 
-            var stateless = new StatatelessPersistentListForInsert<T>(sessionImpl, childItems);
+            var stateless = new StatelessPersistentListForInsert<T>(sessionImpl, childItems);
             persister.InsertRows(stateless, ownerId, sessionImpl);
         }
 
@@ -298,8 +297,7 @@ namespace jalneLio.Common.Hibernate
                 LogManager.GetCurrentClassLogger().Debug("SpGetAppLockImpl called with empty params");
                 return;
             }
-            string hqlQuery = sb.ToString();
-            session.CreateSQLQuery(hqlQuery).ExecuteUpdate();
+            session.CreateSQLQuery(sb.ToString()).ExecuteUpdate();
         }
 
         public static bool TryLock(this ISession session, params string[] uniqueResourceNames)
@@ -328,9 +326,8 @@ namespace jalneLio.Common.Hibernate
             }
 
             sb.Append("SELECT @status as status;");
-            var hqlQuery = sb.ToString();
 
-            var result = (int)session.CreateSQLQuery(hqlQuery).AddScalar("status", NHibernateUtil.Int32).UniqueResult();
+            var result = (int)session.CreateSQLQuery(sb.ToString()).AddScalar("status", NHibernateUtil.Int32).UniqueResult();
 
             return result >= 0;
         }
@@ -394,9 +391,9 @@ namespace jalneLio.Common.Hibernate
         /// Wrapper used only to feed a collection persister's InsertRows: every entry is reported
         /// as needing insert.
         /// </summary>
-        private sealed class StatatelessPersistentListForInsert<T> : PersistentGenericList<T>
+        private sealed class StatelessPersistentListForInsert<T> : PersistentGenericList<T>
         {
-            public StatatelessPersistentListForInsert(ISessionImplementor session, IList<T> list) : base(session, list)
+            public StatelessPersistentListForInsert(ISessionImplementor session, IList<T> list) : base(session, list)
             {
             }
 
@@ -411,8 +408,8 @@ namespace jalneLio.Common.Hibernate
             /// </summary>
             public override object GetIdentifier(object entry, int i)
             {
-                var checkType = (entry as IWithId<Guid>)?.Id;
-                return checkType != null ? (object)checkType.Value : base.GetIdentifier(entry, i);
+                var entryId = (entry as IWithId<Guid>)?.Id;
+                return entryId != null ? entryId.Value : base.GetIdentifier(entry, i);
             }
         }
 
@@ -437,10 +434,10 @@ namespace jalneLio.Common.Hibernate
 
             hbmConfigContent = hbmConfigContent.Replace("connection_string.placeholder", SecurityElement.Escape(connectionString));
             hbmConfigContent = hbmConfigContent.Replace("command_timeout.placeholder", commandTimeout.ToString(CultureInfo.InvariantCulture));
-            XmlReader readerTextReader = XmlReader.Create(new StringReader(hbmConfigContent));
+            XmlReader xmlReader = XmlReader.Create(new StringReader(hbmConfigContent));
 
             Configuration configuration = new Configuration();
-            configuration.Configure(readerTextReader);
+            configuration.Configure(xmlReader);
 
             foreach (var map in configuration.ClassMappings)
             {
