@@ -18,7 +18,7 @@ namespace jalneLio.Pos.PeriodicalTasks
 	{
 		private readonly ILogger log = LogManager.GetCurrentClassLogger();
 		private readonly JobExecutionStatistics statistics = new JobExecutionStatistics();
-		private DateTime lastPrintStatisics = SystemTime.Now;
+		private DateTime lastPrintStatistics = SystemTime.Now;
 
 		private readonly TimeSpan printStatisticsPeriod = TimeSpan.FromMinutes(10);
 
@@ -49,18 +49,18 @@ namespace jalneLio.Pos.PeriodicalTasks
 		{
 			var now = SystemTime.Now;
 
-			var printStatisticsDuration = now - lastPrintStatisics;
+			var printStatisticsDuration = now - lastPrintStatistics;
 			if (printStatisticsDuration < printStatisticsPeriod)
 			{
 				return;
 			}
 
-			var staticString = statistics.GetStaticsAndClear();
+			var statisticsString = statistics.GetStatisticsAndClear();
 
-			var message = "Quartz job calls for " + printStatisticsDuration + Environment.NewLine + staticString;
+			var message = "Quartz job calls for " + printStatisticsDuration + Environment.NewLine + statisticsString;
 			log.Debug(message);
 
-			lastPrintStatisics = now;
+			lastPrintStatistics = now;
 		}
 
 		private sealed class JobExecutionStatistics
@@ -77,7 +77,7 @@ namespace jalneLio.Pos.PeriodicalTasks
 					(existingKey, existingValue) => existingValue + 1);
 			}
 
-			public string GetStaticsAndClear()
+			public string GetStatisticsAndClear()
 			{
 				var execArray = Executions.ToArray();
 

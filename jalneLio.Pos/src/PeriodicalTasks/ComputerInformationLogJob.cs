@@ -16,12 +16,12 @@ namespace jalneLio.Pos.PeriodicalTasks
 				// and the job still completes normally.
 				var ipAddresses = Dns.GetHostEntry(Dns.GetHostName()).AddressList;
 
-			    var stringIpAddreses = new List<string>();
+			    var stringIpAddresses = new List<string>();
 			    foreach (var ipaddress in ipAddresses)
-			        stringIpAddreses.Add(ipaddress.ToString());
+			        stringIpAddresses.Add(ipaddress.ToString());
 
 				Log.Info(
-					$"ComputerName:{Environment.MachineName}, IpAddresses:{string.Join(",", stringIpAddreses)}, Pos version: {PosVersion.CurrentVersion}");
+					$"ComputerName:{Environment.MachineName}, IpAddresses:{string.Join(",", stringIpAddresses)}, Pos version: {PosVersion.CurrentVersion}");
 			}
 			catch(Exception ex)
 			{

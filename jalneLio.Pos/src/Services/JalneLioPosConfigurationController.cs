@@ -51,7 +51,7 @@ namespace jalneLio.Pos.Services
                 {
                     // The factory runs only when no settings row exists. It takes
                     // settings.OrganizationId, so a first call always passes the check below.
-                    var posSattings = session.GetOrCreateSingleton(() =>
+                    var posSettings = session.GetOrCreateSingleton(() =>
                         new PosSettings
                         {
                             UserName = settings.UserName,
@@ -65,25 +65,25 @@ namespace jalneLio.Pos.Services
 
                     // A stored non-empty id can never be changed, including to null. An empty
                     // stored id accepts any value.
-                    if (!String.IsNullOrEmpty(posSattings.OrganizationId) && posSattings.OrganizationId != settings.OrganizationId)
+                    if (!String.IsNullOrEmpty(posSettings.OrganizationId) && posSettings.OrganizationId != settings.OrganizationId)
                     {
                         var msg = String.Format(
                             "OrganizationId changing not supported ({0} -> {1}). To change id remove POS database first.",
-                            posSattings.OrganizationId, settings.OrganizationId ?? "NULL"
+                            posSettings.OrganizationId, settings.OrganizationId ?? "NULL"
                             );
                         Log.Error(msg);
                         // Thrown before any field is overwritten.
                         throw new JalneLioException(msg);
                     }
 
-                    posSattings.UserName = settings.UserName;
-                    posSattings.UserPassword = settings.Password;
-                    posSattings.OrganizationId = settings.OrganizationId;
-                    posSattings.FrontTimeout = settings.FrontTimeout;
-                    posSattings.MainServerHost = settings.MainServerHost;
-                    posSattings.RmsVersion = settings.RmsVersion;
+                    posSettings.UserName = settings.UserName;
+                    posSettings.UserPassword = settings.Password;
+                    posSettings.OrganizationId = settings.OrganizationId;
+                    posSettings.FrontTimeout = settings.FrontTimeout;
+                    posSettings.MainServerHost = settings.MainServerHost;
+                    posSettings.RmsVersion = settings.RmsVersion;
 
-                    Repositories.PosSettings.Update(session, posSattings);
+                    Repositories.PosSettings.Update(session, posSettings);
                 });
             }
         }

@@ -80,10 +80,10 @@ namespace jalneLio.Pos.Services
 				lockObj.Enter(ref lockTaken);
 
 				var now = DateTime.Now;
-				DateTime lastSentData;
+				DateTime lastSentDate;
 				// An UnableToDeserialize recorded at 09:00 drops another at 14:59 and also one at
 				// exactly 15:00. One at 15:01 is recorded and restarts the window.
-				if (statistics.LastSentDateByErrorType.TryGetValue(errorInfo.ErrorType, out lastSentData) && (now- lastSentData) <= errorsThreshold)
+				if (statistics.LastSentDateByErrorType.TryGetValue(errorInfo.ErrorType, out lastSentDate) && (now- lastSentDate) <= errorsThreshold)
 				{
 					return;
 				}
