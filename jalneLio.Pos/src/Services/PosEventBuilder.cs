@@ -31,7 +31,7 @@ namespace jalneLio.Pos.Services
                    };
         }
 
-        public static PosEventBuilder BeginEventWithouEventScope(string eventType, string orderId, string callerName)
+        public static PosEventBuilder BeginEventWithoutEventScope(string eventType, string orderId, string callerName)
         {
             return BeginEvent(eventType, orderId, "none", callerName);
         }

@@ -181,7 +181,7 @@ namespace jalneLio.Pos.Services
 	    {
 	        Log.Debug(string.Format("Requesting RegisterPaidOrder for {0}", orderInfo));
 	        var ps = GetPosSettings();
-	        var eventBuilder = PosEventBuilder.BeginEventWithouEventScope("Close", orderInfo.OrderId, nameof(RegisterPaidOrder));
+	        var eventBuilder = PosEventBuilder.BeginEventWithoutEventScope("Close", orderInfo.OrderId, nameof(RegisterPaidOrder));
 
             try
             {
@@ -232,7 +232,7 @@ namespace jalneLio.Pos.Services
 		{
 			Log.Debug($"Requesting AddBonus for {requestInfo}");
 			var settings = GetPosSettings();
-			var eventBuilder = PosEventBuilder.BeginEventWithouEventScope("Close", requestInfo.OrderId, nameof(AddBonus));
+			var eventBuilder = PosEventBuilder.BeginEventWithoutEventScope("Close", requestInfo.OrderId, nameof(AddBonus));
 
 			try
 			{
@@ -311,7 +311,7 @@ namespace jalneLio.Pos.Services
 	        Log.Debug(string.Format("Requesting cancel payment for {0}", requestInfo));
 
             var ps = GetPosSettings();
-            var eventBuilder = PosEventBuilder.BeginEventWithouEventScope("Reset", requestInfo.OrderId, nameof(CancelPayment));
+            var eventBuilder = PosEventBuilder.BeginEventWithoutEventScope("Reset", requestInfo.OrderId, nameof(CancelPayment));
 
             try
 	        {
@@ -545,7 +545,7 @@ namespace jalneLio.Pos.Services
             Log.Debug(string.Format("Requesting promo code for order {0}", orderInfo));
 	        var ps = GetPosSettings();
 	        PromoCodeRequestResult result = null;
-	        var eventBuilder = PosEventBuilder.BeginEventWithouEventScope("PromoCodeRequest", orderInfo.OrderId, nameof(RequestPromoCodeForOrder));
+	        var eventBuilder = PosEventBuilder.BeginEventWithoutEventScope("PromoCodeRequest", orderInfo.OrderId, nameof(RequestPromoCodeForOrder));
 
             try
 	        {
@@ -637,7 +637,7 @@ namespace jalneLio.Pos.Services
             Log.Debug($"Requesting UpdateOrder for {orderInfo}");
 
             var ps = GetPosSettings();
-            var eventBuilder = PosEventBuilder.BeginEventWithouEventScope("Update", orderInfo.OrderId, nameof(UpdateOrder));
+            var eventBuilder = PosEventBuilder.BeginEventWithoutEventScope("Update", orderInfo.OrderId, nameof(UpdateOrder));
 
             try
             {
