@@ -23,7 +23,6 @@ using NHibernate;
 using Alrilix.Common;
 using Alrilix.Common.Helpers;
 using BonusThresholdSettingsHelper = jalneLio.Common.Bonus.Helpers.BonusThresholdSettingsHelper;
-using IBonusSettings = jalneLio.Common.Bonus.Interfaces.IBonusSettings;
 
 namespace jalneLio.Pos.Services
 {
@@ -210,8 +209,7 @@ namespace jalneLio.Pos.Services
 	        return sessionManager.CallTransacted(
 	            session =>
 	                {
-	                    var ps = session.TryGetSingleton<PosSettings>();
-	                    return ps;
+	                    return session.TryGetSingleton<PosSettings>();
 	                });
 	    }
 
@@ -779,7 +777,7 @@ namespace jalneLio.Pos.Services
 
             return new DeliverySettings
                    {
-	                   AuthorizationByClientEnabled = ((IBonusSettings)bonusSettings).DeliverySettings.AuthorizationByClientEnabled
+	                   AuthorizationByClientEnabled = bonusSettings.DeliverySettings.AuthorizationByClientEnabled
 	               };
         }
         
@@ -902,7 +900,7 @@ namespace jalneLio.Pos.Services
 
             // Appends "-pos" to EventSource on the caller's own event objects before saving. A
             // null or empty array returns EventListIsEmpty and saves nothing.
-            posEvents.ToList().ForEach(ev => ev.EventSource += string.Format("-{0}", "pos"));
+            posEvents.ToList().ForEach(ev => ev.EventSource += "-pos");
 
 		    eventLogger.SaveEventsToDb(posEvents);
 
