@@ -254,7 +254,7 @@ namespace jalneLio.Pos.PeriodicalTasks.Replication {
 
                 // A null Macrodefs keeps the macrodefs already stored.
                 if (dto.Macrodefs != null) {
-                    existing.Macrodefs = jalneLio.Pos.Converters.PosServerDependMacrodefsConverter.ToBo(dto.Macrodefs);
+                    existing.Macrodefs = PosServerDependMacrodefsConverter.ToBo(dto.Macrodefs);
                 }
                 
                 if (isNew) {
